@@ -19,7 +19,7 @@ public class GUIgame : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        if (GameControl.idioma == "Español")
+        if (GameControl.idioma == "Espanol")
         {
             this.languagueInt = 1;
         }

@@ -26,6 +26,8 @@ public class GUImenu : MonoBehaviour
     void Start()
     {
             movieColor = Color.clear;
+            // A game left paused or over stops time, and the fade below needs it running.
+            Time.timeScale = 1;
             // Font sizes scale with screen height so text keeps its proportion; at 640 px high the
             // button font is 60 and the label font 48.
             fs_button = (Screen.height) * 0.09375f;

@@ -50,6 +50,7 @@ public class GameControl : MonoBehaviour
         // The round lasts as long as this clip: Update sets over once it stops.
         audio.Play();
         player = GameObject.FindGameObjectWithTag("Player").transform;
+        DrawMap();
     }
     void Update ()
     {
