@@ -37,11 +37,13 @@ public static class Program
         return Show();
     }
 
-    // Runs one command; each but look runs at least one frame, then shows the screen.
+    // Runs one command, then shows the screen. An input is given in one frame and its effect
+    // shown in the next; wait runs its own number of frames.
     public static string Do(string line)
     {
         string[] words = line.Split(' ');
         string arg = line.Substring(words[0].Length).Trim();
+        int frames = 2;
         switch (words[0])
         {
             case "click": GUI.click = arg; break;
@@ -49,14 +51,12 @@ public static class Program
             case "key": Input.keys.Add(Enum.Parse<KeyCode>(arg)); break;
             case "aim": Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0); break;
             case "press": Input.buttons.Add(int.Parse(arg)); break;
-            case "wait":
-                for (int i = 1; i < Math.Round(float.Parse(arg) / 0.02f); i++)
-                    Engine.Step();
-                break;
+            case "wait": frames = Math.Max(1, (int)Math.Round(float.Parse(arg) / 0.02f)); break;
             case "look": return Look();
             default: return Commands;
         }
-        Engine.Step();
+        for (int i = 0; i < frames; i++)
+            Engine.Step();
         return Show();
     }
 

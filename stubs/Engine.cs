@@ -17,6 +17,7 @@ namespace UnityEngine
         static List<(MonoBehaviour owner, IEnumerator routine, int frame, float at)> routines = new List<(MonoBehaviour, IEnumerator, int, float)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         static int frame;
+        static double time;
 
         // Keeps a built object and its children out of the scene, so that only its clones live.
         public static GameObject Prefab(GameObject g)
@@ -44,8 +45,8 @@ namespace UnityEngine
         {
             frame++;
             Time.deltaTime = 0.02f * Time.timeScale;
-            Time.time += Time.deltaTime;
-            Time.clock += 0.02f;
+            Time.time = (float)(time += Time.deltaTime);
+            Time.clock += 0.02;
             List<MonoBehaviour> all = Live<MonoBehaviour>();
             foreach (MonoBehaviour b in all)
                 if (!b.dead && !b.started)
@@ -149,7 +150,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float time, deltaTime, timeScale = 1;
-        internal static float clock;
+        internal static double clock;
     }
 
     public enum KeyCode { Escape }

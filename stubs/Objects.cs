@@ -200,7 +200,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        float playedAt = float.NegativeInfinity;
+        double playedAt = double.NegativeInfinity;
         public void Play() { playedAt = Time.clock; }
         public bool isPlaying { get { return clip != null && Time.clock - playedAt < clip.length; } }
         public void PlayOneShot(AudioClip clip) { }
