@@ -111,8 +111,8 @@ public class GameControl : MonoBehaviour
             {
                 auxmatriz[i, j] = true;
                 obj.transform.position = new Vector3(transform.position.x + (i * spacing.x), transform.position.y + (j * spacing.y), 0);
+                break;
             }
-            break;
         }
     }
 

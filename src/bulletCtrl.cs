@@ -49,6 +49,8 @@ public class bulletCtrl : MonoBehaviour
             {
                 points = col.gameObject.GetComponent<enemyCtrl>().points;
                 GameControl.score+=points;
+                // Destroy waits for the frame's end: untagged, a repeated stay skips this enemy.
+                col.gameObject.tag = "Untagged";
                 Destroy(col.gameObject);
                 GameControl.enemyCount--;
             }

@@ -142,7 +142,8 @@ public class playerControl : MonoBehaviour
     }
     /// <summary>
     /// The delay is 0.35 s per point of the enemy's remaining shield, 1.4 s for 4, and that shield
-    /// is then added to charges. The enemy can be destroyed during the wait, hence the null check.
+    /// is then added to charges. The enemy can be destroyed during the wait, hence the null check;
+    /// then nothing is added.
     /// </summary>
     IEnumerator Teleport(GameObject enemy)
     {
@@ -152,9 +153,9 @@ public class playerControl : MonoBehaviour
         enemyshield = enemy.GetComponent<enemyCtrl>().shieldBar;
         yield return new WaitForSeconds(0.35f * enemyshield.shield);
         isTeleporting = false;
-        charges += enemyshield.shield;
         if(enemy != null)
         {
+            charges += enemyshield.shield;
             transform.position = enemy.transform.position;
             Destroy(enemy);
             // A teleport kill adds no score.

@@ -125,6 +125,11 @@ public class Jobs
         Enemies().ForEach(Kill);
         Assert.Contains("text time: WAVE: 2", Do("wait 0.02"));
         Assert.Equal(4, Enemies().Count);
+        // Out of the enemies' range, the player outlives 25 more spawns: each takes a cell of its own.
+        Player.transform.position = new Vector3(0, 40, 0);
+        Do("wait 78");
+        List<Vector3> cells = Enemies().Select(e => e.transform.position).ToList();
+        Assert.Equal((29, 29), (cells.Count, cells.Distinct().Count()));
     }
 
     [Fact]
